@@ -177,7 +177,7 @@ public static class Program
             {
                 Command(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
             }
-            catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+            catch (Exception e)
             {
                 Console.WriteLine("Cannot run '" + line + "': " + e.Message);
             }

@@ -480,7 +480,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        static string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "QuizGame");
+        static string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "QuizGame");
         public static string persistentDataPath { get => Directory.CreateDirectory(path).FullName; set => path = value; }
         public static void Quit() => Engine.quit = true;
     }
