@@ -36,11 +36,7 @@ public class JobTests
         (NewBehaviourScript1.lastRoom, NewBehaviourScript1.birdNO) = (0, 0);
     }
 
-    string Run(params string[] commands)
-    {
-        Program.Run(new StringReader(string.Join("\n", commands)));
-        return log.ToString();
-    }
+    static void Run(params string[] commands) => Program.Run(new StringReader(string.Join("\n", commands)));
 
     static GameObject Find(string name) => GameObject.Find(name);
     static Questions Quiz => Find("Player").GetComponent<Questions>();
@@ -54,9 +50,9 @@ public class JobTests
         return texts.First(t => (t.text == answer) == right).name;
     }
 
-    void StartLevel() => Run("send Loader loadScene Game", "wait 0.2");
+    static void StartLevel() => Run("send Loader loadScene Game", "wait 0.2");
 
-    void WinLevel()
+    static void WinLevel()
     {
         StartLevel();
         Run("click " + Answer(1, true), "enter 11", "exit 11", "click " + Answer(2, true), "enter 21", "exit 21", "click " + Answer(3, true));
