@@ -148,6 +148,8 @@ public class ItemPlacerScript : MonoBehaviour
             activeItem.transform.rotation = Quaternion.FromToRotation(Vector3.up
                 , hit.normal);
         }
+        // Off a surface the last wheel turn is taken back first, so the item holds its angle.
+        else activeItem.transform.Rotate(Vector3.up, -mouseWheelRotation * 10f);
 
         rotateObjectByMouse(activeItem);
 

@@ -424,7 +424,7 @@ public class Questions : MonoBehaviour
 
     void Update()
     {
-        if ((Input.GetKeyDown(KeyCode.R))&&(Input.GetKeyDown(KeyCode.Delete)))
+        if ((Input.GetKey(KeyCode.R))&&(Input.GetKeyDown(KeyCode.Delete)))
         {
             for(int i = 0; i <= 7; i++)
             {

@@ -68,7 +68,7 @@ public class TimeScript : MonoBehaviour
         timeString = string.Empty;
         s = (int)t % 60;
         m = ((int)t / 60) % 60;
-        h = ((((int)t / 60) % 60)) / 60 % 60;
+        h = (((int)t / 60) / 60) % 60;
         if (h > 0)
         {
             if (h <= 9)
@@ -77,7 +77,7 @@ public class TimeScript : MonoBehaviour
             }
             timeString += h.ToString() + ":";
         }
-        if (m > 0)
+        if (m > 0 || h > 0)
         {
             if (m <= 9)
             {
