@@ -98,9 +98,7 @@ public class Questions : MonoBehaviour
         {
             foreach (Inventory.objectToSave item in NewBehaviourScript1.finalItems)
             {
-                string name = item.name;
-                GameObject item1 = getGameObject(item.name);
-                var prefab = Instantiate(item1);
+                var prefab = Instantiate(getGameObject(item.name));
                 Vector3 position = new Vector3(item.x, item.y, item.z);
                 Quaternion rotation = new Quaternion(item.x1, item.y1, item.z1, item.w1);
                 prefab.transform.position = position;
