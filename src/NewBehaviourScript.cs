@@ -17,7 +17,7 @@ public class NewBehaviourScript : MonoBehaviour
      ***********************************/
     public GameObject Gate1;
     public GameObject Gate2;
-    Vector3 gg;
+    Vector3 gate1Start;
 
     float movedDist;
     bool move = false;
@@ -28,7 +28,7 @@ public class NewBehaviourScript : MonoBehaviour
     {
         Debug.Log(this.gameObject.name);
 
-        gg = Gate1.transform.position;
+        gate1Start = Gate1.transform.position;
 
     }
 
@@ -37,7 +37,7 @@ public class NewBehaviourScript : MonoBehaviour
 
         if (Input.GetMouseButtonDown(0))
         {
-            Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition); ;
+            Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
             // movedDist is 0 only before the first moving frame, so later clicks cannot restart
             // the gates.
@@ -50,7 +50,7 @@ public class NewBehaviourScript : MonoBehaviour
 
         if (move)
         {
-            movedDist = Vector3.Distance(gg, Gate1.transform.position);
+            movedDist = Vector3.Distance(gate1Start, Gate1.transform.position);
             // Speed is (5 minus the distance moved) / 8 units per second, 0.625 at the start and
             // 0.125 after 4 units, so the gates ease toward 5 units.
             Gate1.transform.Translate(Vector3.down * Time.deltaTime * (dist - movedDist) / 8);
