@@ -135,13 +135,13 @@ public class Questions : MonoBehaviour
 
         t1.text = helper[UnityEngine.Random.Range(0, helper.Count)];
         helper.Remove(t1.text);
-        t1.fontSize = (int)Mathf.Min(500, 1500 / t1.text.Length);
+        t1.fontSize = Mathf.Min(500, 1500 / t1.text.Length);
         t2.text = helper[UnityEngine.Random.Range(0, helper.Count)];
         helper.Remove(t2.text);
-        t2.fontSize = (int)Mathf.Min(500, 1500 / t2.text.Length);
+        t2.fontSize = Mathf.Min(500, 1500 / t2.text.Length);
         t3.text = helper[UnityEngine.Random.Range(0, helper.Count)];
         helper.Remove(t3.text);
-        t3.fontSize = (int)Mathf.Min(500, 1500 / t3.text.Length);
+        t3.fontSize = Mathf.Min(500, 1500 / t3.text.Length);
         if(a1 == "a" || a1 == "b" || a1 == "c")
         {
             t1.text = "a";
