@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 public class TimeScript : MonoBehaviour
 {
     float time;
-    float currentTime;
+    float startTime;
 
     public Text timeText;
     public GameObject clock;
@@ -54,7 +54,7 @@ public class TimeScript : MonoBehaviour
                 time = 1000000000000f;
                 break;
         }
-        currentTime = Time.time;
+        startTime = Time.time;
     }
     // Start is called before the first frame update
     void Start()
@@ -64,7 +64,7 @@ public class TimeScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        float t = time - Time.time + currentTime;
+        float t = time - Time.time + startTime;
         timeString = string.Empty;
         s = (int)t % 60;
         m = ((int)t / 60) % 60;
